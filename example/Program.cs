@@ -132,7 +132,7 @@ public static class Program
         (spawner.smallItemCount, spawner.largeItemCount, spawner.ownerId) = (small, large, owner);
     }
 
-    static GameObject Player(Vector3 position)
+    public static GameObject Player(Vector3 position)
     {
         var body = new GameObject("player") { layer = 11 };
         body.AddComponent<Rigidbody>();

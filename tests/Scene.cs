@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,10 +7,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts from an empty scene at time 0 with an idle gamepad and a seeded Random.
+/// Each test starts from the example's scene, seeded, after its first frame, with idle gamepads;
+/// what the stand-in prints (sounds, gizmos) is kept in output.
 /// </summary>
 public abstract class Scene
 {
+    protected readonly StringWriter output = new StringWriter();
+    protected readonly GameObject p1, p2;
+
     protected Scene()
     {
         foreach (var o in Resources.FindObjectsOfTypeAll<Object>()) Object.Destroy(o);
@@ -19,18 +24,30 @@ public abstract class Scene
         Input.held.Clear();
         Application.isPlaying = true;
         Random.InitState(1);
+        System.Console.SetOut(output);
+        var players = Program.BuildScene();
+        (p1, p2) = (players[0], players[1]);
+        Program.Frame();
     }
 
-    protected static CharacterManager Manager(int players)
+    protected static void Frames(int count)
     {
-        var manager = ScriptableObject.CreateInstance<CharacterManager>();
-        manager.specs = new List<CharacterSpec>();
-        for (var i = 0; i < players; ++i)
-        {
-            var spec = ScriptableObject.CreateInstance<CharacterSpec>();
-            spec.material = new Material { name = "M" + (i + 1) };
-            manager.specs.Add(spec);
-        }
-        return manager;
+        while (count-- > 0) Program.Frame();
     }
+
+    protected static void Stick(string stick, int pad, float x, float y)
+    {
+        Input.axes[$"{stick}_XAxis_{pad}"] = x;
+        Input.axes[$"{stick}_YAxis_{pad}"] = y;
+    }
+
+    protected static T Of<T>(GameObject o) => o.transform.GetComponentInChildren<T>();
+
+    protected static CharacterSpec Spec(int id) => CharacterManager.instance.specs[id - 1];
+
+    /// <summary>
+    /// The spawned items of a template.
+    /// </summary>
+    protected static Rigidbody[] Items(string name) =>
+        Resources.FindObjectsOfTypeAll<Rigidbody>().Where(b => b.gameObject.activeSelf && b.gameObject.name == name).ToArray();
 }
