@@ -15,8 +15,7 @@ namespace UnityEngine
 
     public enum RotationDriveMode
     {
-        XYAndZ,
-        Slerp
+        XYAndZ
     }
 
     public class Rigidbody : Component
