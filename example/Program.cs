@@ -97,7 +97,6 @@ public static class Program
         var child = new GameObject(name);
         child.transform.parent = parent.transform;
         child.transform.localPosition = localPosition;
-        child.AddComponent<Collider>();
         return child;
     }
 
@@ -147,8 +146,12 @@ public static class Program
         body.AddComponent<CharacterVisual>().rendererSpecs = new List<CharacterVisual.RendererSpec>();
         body.AddComponent<Animator>();
         Model(body);
-        Child(body, "hands", new Vector3(0, 0.5f, 0.6f)).AddComponent<CharacterPickUp>();
-        controller.groundDetector = Child(body, "feet", Vector3.zero).AddComponent<Detector>();
+        var hands = Child(body, "hands", new Vector3(0, 0.5f, 0.6f));
+        hands.AddComponent<CharacterPickUp>();
+        hands.AddComponent<Collider>();
+        var feet = Child(body, "feet", Vector3.zero);
+        controller.groundDetector = feet.AddComponent<Detector>();
+        feet.AddComponent<Collider>();
         body.transform.position = position;
         return body;
     }

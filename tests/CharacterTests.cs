@@ -59,13 +59,15 @@ public class CharacterTests : Scene
     }
 
     [Fact]
-    public void WalkingOffTheGroundUsesAirAccelerationAndBackwardsItsOwnSpeed()
+    public void OffTheGroundAddedGravityPullsDownAndWalkingUsesAirAccelerationAndBackwardsItsOwnSpeed()
     {
         var rb = Of<Rigidbody>(p1);
         p1.transform.position = new Vector3(0, 5, 0);
         Frames(8);
+        var fall = rb.velocity.y;
         Stick("L", 1, 0, -1);
         Frames(2);
+        Assert.Equal(fall - 0.4f, rb.velocity.y, 4);
         Assert.Equal(0.04f, rb.velocity.z, 4);
 
         Spec(2).backwardsMoveSpeed = 2;
@@ -98,17 +100,6 @@ public class CharacterTests : Scene
         Stick("R", 1, 1, 0);
         Frames(2);
         Assert.Equal(14f, Of<Rigidbody>(p1).angularVelocity.y, 4);
-    }
-
-    [Fact]
-    public void AddedGravityPullsDownOffTheGround()
-    {
-        var rb = Of<Rigidbody>(p1);
-        p1.transform.position = new Vector3(0, 5, 0);
-        Frames(8);
-        var fall = rb.velocity.y;
-        Frames(1);
-        Assert.Equal(fall - 0.2f, rb.velocity.y, 4);
     }
 
     [Fact]
