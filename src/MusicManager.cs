@@ -29,8 +29,8 @@ public class MusicManager : MonoBehaviour
     private void Update()
     {
         // Switches 0.1 s before the end, since a clip that has finished would reset its time and
-        // never reach the clip length.
-        if (CurrentASource.time >= CurrentASource.clip.length - 0.1f)
+        // never reach the clip length; a frame that skips past the end finds the clip stopped.
+        if (CurrentASource.time >= CurrentASource.clip.length - 0.1f || !CurrentASource.isPlaying)
         {
             if (CurrentTrack == Music.Count - 1)
             {

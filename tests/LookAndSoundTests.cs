@@ -46,5 +46,8 @@ public class LookAndSoundTests : Scene
         Frames(100);
         Assert.Equal((true, "track 1"), (sources[0].isPlaying, sources[0].clip.name));
         Assert.InRange(sources[0].time, 0f, 0.3f);
+        Time.time += 3f; // a hitch, such as a load, outlasts the rest of track 1
+        Frames(1);
+        Assert.Equal((true, "track 2"), (sources[1].isPlaying, sources[1].clip.name));
     }
 }
