@@ -89,14 +89,13 @@ public class CharacterController : MonoBehaviour
         // Flattening onto the ground plane keeps stick input horizontal whatever the camera pitch.
         cameraForward.y = 0;
         cameraForward.Normalize();
-        var cameraUp = cameraForward;
         // Negated because Cross(forward, up) points to the left in Unity's left-handed space.
         var cameraRight = -Vector3.Cross(cameraForward, Vector3.up);
 
-        var cameraInputAim = input.aimDirection.x * cameraRight + input.aimDirection.y * cameraUp;
+        var cameraInputAim = input.aimDirection.x * cameraRight + input.aimDirection.y * cameraForward;
         _aimDirection = new Vector2(cameraInputAim.x, cameraInputAim.z);
 
-        var cameraInputMove = input.moveDirection.x * cameraRight + input.moveDirection.y * cameraUp;
+        var cameraInputMove = input.moveDirection.x * cameraRight + input.moveDirection.y * cameraForward;
         _moveDirection = new Vector2(cameraInputMove.x, cameraInputMove.z);
 
         shouldAim = true;
