@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force,
         Acceleration,
         Impulse,
         VelocityChange
@@ -37,7 +36,6 @@ namespace UnityEngine
 
         Vector3 Change(Vector3 f, ForceMode mode) => mode switch
         {
-            ForceMode.Force => f * (Time.fixedDeltaTime / mass),
             ForceMode.Acceleration => f * Time.fixedDeltaTime,
             ForceMode.Impulse => f / mass,
             _ => f
@@ -45,7 +43,6 @@ namespace UnityEngine
 
         public bool IsSleeping() => sleeping;
         public void Sleep() => sleeping = true;
-        public void WakeUp() => sleeping = false;
     }
 
     public static class Physics
